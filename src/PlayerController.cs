@@ -73,6 +73,8 @@ public class PlayerController : MonoBehaviour
     private void Start()
     {
         Rotation = new Quaternion(0, 0, 0, 0);
+        PillarButton.onClick.AddListener(AdvancePillar);
+        PatchButton.onClick.AddListener(AdvancePatch);
     }
 
     void FixedUpdate()
@@ -383,8 +385,7 @@ public class PlayerController : MonoBehaviour
     }
 
     /// <summary>
-    /// No caller is shown here. It is presumably wired to the button's click event in the Unity
-    /// editor.
+    /// Called when PillarButton is clicked; Start adds it as the button's listener.
     /// </summary>
     private void AdvancePillar()
     {

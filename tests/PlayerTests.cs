@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
@@ -21,6 +22,8 @@ public class PlayerTests
     }
 
     private static bool Shown(Button button) => button.gameObject.activeSelf;
+
+    private static GameObject[] Spawned(string name) => Object.Spawned.Where(o => o.name == name).ToArray();
 
     [Fact]
     public void AxisPushesThePlayerAndTheCameraFollows()
@@ -158,5 +161,53 @@ public class PlayerTests
 
         Run("press Quit", "step 5");
         Assert.Equal(new[] { "menu" }, SceneManager.Loaded);
+    }
+
+    [Fact]
+    public void ClickingAButtonAddsThePickAndBuildsTheNextStage()
+    {
+        Run("touch end", "click pillar");
+
+        Assert.Equal(1, Player.PillarAdv);
+        Assert.False(Shown(Player.PillarButton) || Shown(Player.PatchButton));
+        Assert.Equal(("", ""), (Player.TitleText.text, Player.InfoText.text));
+        Body.position = new Vector3(10, 0.5f, 0);
+        Run("step 1");
+        Assert.Equal(10, Body.position.x);
+        Assert.Single(Spawned("Ground"));
+        Assert.Equal(new Vector3(40, -0.5f, 0), Assert.Single(Spawned("LevelEnd")).transform.position);
+        var pillars = Spawned("Pillars");
+        Assert.InRange(pillars.Length, Player.Freq, Player.Freq + 1);
+        Assert.All(pillars, pillar => Assert.InRange(pillar.transform.position.x, 5.5f, 34.5f));
+    }
+
+    [Theory]
+    [InlineData(0, 0, "click pillar", "Pillars")]
+    [InlineData(3, 0, "click pillar", "HardPillars HarderPillars")]
+    [InlineData(0, 3, "click patch", "Spikes HardSpikes HarderSpikes")]
+    [InlineData(5, 5, "click patch", "HardPillars HarderPillars Spikes HardSpikes HarderSpikes Loose Platform HardPlatform")]
+    [InlineData(5, 6, "click patch", "HardPillars HarderPillars Spikes HardSpikes HarderSpikes Platform HardPlatform HarderPlatform")]
+    public void PicksBringAndStopHazardTiers(int pillarAdv, int patchAdv, string click, string tiers)
+    {
+        Player.PillarAdv = pillarAdv;
+        Player.PatchAdv = patchAdv;
+        Run("touch end", click);
+
+        Assert.Equal(("Ground LevelEnd " + tiers).Split(' '), Object.Spawned.Select(o => o.name).Distinct());
+    }
+
+    [Theory]
+    [InlineData("click pillar", 1, 0)]
+    [InlineData("click pillar", 2, 1)]
+    [InlineData("click pillar", 7, 2)]
+    [InlineData("click patch", 2, 2)]
+    [InlineData("click patch", 7, 3)]
+    public void FreqRisesAtTheThirdAndEighthPickOfATrack(string click, int picks, int rise)
+    {
+        Player.PillarAdv = Player.PatchAdv = picks;
+        var freq = Player.Freq;
+        Run("touch end", click);
+
+        Assert.Equal(freq + rise, Player.Freq);
     }
 }
