@@ -148,14 +148,14 @@ public class Scene
     public string Report()
     {
         var spawned = Object.Spawned.GroupBy(o => o.name).Select(g => g.Key + " " + g.Count());
-        var played = AudioSource.Played.Select(p => p.clip.name + " at " + p.volume.ToString("F2"));
+        var played = string.Join(", ", AudioSource.Played.Select(p => p.clip.name + " at " + p.volume.ToString("F2")));
         AudioSource.Played.Clear();
         return $"player at {Player.rb.position}, velocity {Player.rb.velocity}, material {Player.Renderer.material.name}\n"
             + $"title: {Player.TitleText.text} | info: {Player.InfoText.text?.Replace("\n", " ")}\n"
             + $"pillar button: {ButtonText(Player.PillarButton, Player.PillarButtonText)}"
             + $" | patch button: {ButtonText(Player.PatchButton, Player.PatchButtonText)}\n"
             + $"spawned: {string.Join(", ", spawned)}\n"
-            + $"played: {string.Join(", ", played)} | scene loaded: {string.Join(", ", SceneManager.Loaded)}";
+            + $"played: {played} | scene loaded: {string.Join(", ", SceneManager.Loaded)}";
     }
 
     private static string ButtonText(Button button, Text text) => button.gameObject.activeSelf ? text.text : "hidden";
