@@ -3,35 +3,31 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
+/// <summary>
+/// A rainbow party cube of the example's scene, hit by the player as the engine reports it.
+/// </summary>
 public class CubeTests
 {
+    private readonly PlayerController player = new Scene().Player;
+
+    private void PlayerHitsCube(Vector3 velocity) =>
+        player.RainbowPartyCubes[0].SendMessage("OnCollisionEnter", new Collision(player.gameObject, velocity));
+
     [Fact]
     public void RainbowinatorGivesWhateverHitsItOneOfItsMaterials()
     {
-        var rainbow = new[] { new Material { name = "Red" }, new Material { name = "Blue" } };
-        var cube = new GameObject("Cube");
-        cube.AddComponent<Rainbowinator>().Rainbow = rainbow;
-        var other = new GameObject("Player");
-        var renderer = other.AddComponent<Renderer>();
+        PlayerHitsCube(new Vector3(1, 0, 0));
 
-        cube.SendMessage("OnCollisionEnter", new Collision(other, new Vector3(1, 0, 0)));
-
-        Assert.Contains(renderer.material, rainbow);
+        Assert.Contains(player.Renderer.material, player.RainbowPartyCubes[0].GetComponent<Rainbowinator>().Rainbow);
     }
 
     [Fact]
     public void SoundPlaysHitOnceAtImpactSpeedLessOne()
     {
-        AudioSource.Played.Clear();
-        var cube = new GameObject("Cube");
-        var sound = cube.AddComponent<Sound>();
-        sound.Audio = cube.AddComponent<AudioSource>();
-        sound.Hit = new AudioClip { name = "Hit" };
-
-        cube.SendMessage("OnCollisionEnter", new Collision(new GameObject("Player"), new Vector3(3, 4, 0)));
+        PlayerHitsCube(new Vector3(3, 4, 0));
 
         var played = Assert.Single(AudioSource.Played);
-        Assert.Same(sound.Hit, played.clip);
+        Assert.Same(player.RainbowPartyCubes[0].GetComponent<Sound>().Hit, played.clip);
         Assert.Equal(4, played.volume);
     }
 }
