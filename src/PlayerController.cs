@@ -331,7 +331,7 @@ public class PlayerController : MonoBehaviour
                 }
                 else if (DeathCount == 1)
                 {
-                    InfoText.text = "You only sacrificed yourself 1 time. That'2 really good!\nHave some extra rainbow party cubes!";
+                    InfoText.text = "You only sacrificed yourself 1 time. That's really good!\nHave some extra rainbow party cubes!";
                 }
                 else if (DeathCount <= 25)
                 {

@@ -210,4 +210,47 @@ public class PlayerTests
 
         Assert.Equal(freq + rise, Player.Freq);
     }
+
+    [Fact]
+    public void TwelvePicksWinAndThrowTheParty()
+    {
+        Player.PillarAdv = Player.PatchAdv = 6;
+        Run("touch end");
+
+        Assert.Equal("You win!", Player.TitleText.text);
+        Assert.StartsWith("You didn't need to sacrifice yourself at all.", Player.InfoText.text);
+        Assert.Equal(500, Spawned("RainbowPartyCube").Length);
+        Assert.Equal(new[] { "Ground", "LevelEnd", "RainbowPartyCube" }, Object.Spawned.Select(o => o.name).Distinct());
+    }
+
+    [Theory]
+    [InlineData(1, "You only sacrificed yourself 1 time. That's really good!", 100)]
+    [InlineData(26, "You sacrificed yourself 26 times. Good job!", 50)]
+    [InlineData(100, "You sacrificed yourself 100 times.\nHave", 25)]
+    [InlineData(200, "You sacrificed yourself 200 times. What a waste!", 2)]
+    public void DeathsSetTheWinMessageAndTheParty(int deaths, string message, int cubes)
+    {
+        Player.DeathTime = 1;
+        for (int i = 0; i < deaths; i++)
+        {
+            Run("touch loose", "step 1");
+        }
+        Player.PillarAdv = Player.PatchAdv = 6;
+        Run("touch end");
+
+        Assert.StartsWith(message, Player.InfoText.text);
+        Assert.Equal(cubes, Spawned("RainbowPartyCube").Length);
+    }
+
+    [Fact]
+    public void AfterThePartyStageEndsDoNotWinAgainAndHazardsReturn()
+    {
+        Player.PillarAdv = Player.PatchAdv = 6;
+        Run("touch end", "touch end");
+        Assert.NotEqual("You win!", Player.TitleText.text);
+
+        Run("click pillar");
+        Assert.Equal(500, Spawned("RainbowPartyCube").Length);
+        Assert.NotEmpty(Spawned("HardPillars"));
+    }
 }
