@@ -17,6 +17,7 @@ public class Scene
 
     public Scene()
     {
+        // The engine starts each scene afresh.
         Object.Spawned.Clear();
         Input.Axes.Clear();
         Input.Held.Clear();
