@@ -53,9 +53,9 @@ public class Scene
         Player.DeathTime = 100;
         Player.Freq = 2;
         Player.PillarTechs = new[] { "Pillars", "Hard pillars", "Higher jump, more of each obstacle",
-            "Harder pillars, no plain pillars", "Cannonballs", "Hard cannonballs", "Harder cannonballs", "More of each obstacle" };
+            "Harder pillars, no plain pillars", "Cannonballs", "Hard cannonballs", "Harder cannonballs, no plain cannonballs", "More of each obstacle" };
         Player.PatchTechs = new[] { "Spikes", "Hard spikes", "Twice the speed, more of each obstacle", "Harder spikes",
-            "Falling platforms", "Hard platforms", "Harder platforms, no cannonballs", "More of each obstacle" };
+            "Falling platforms", "Hard platforms", "Harder platforms", "More of each obstacle" };
 
         body.SendMessage("Start");
     }

@@ -228,7 +228,7 @@ public class PlayerController : MonoBehaviour
             }
 
             // cannonballs
-            if (PillarAdv >= 5 && PatchAdv < 7)
+            if (PillarAdv >= 5 && PillarAdv < 7)
             {
                 for (int i = 0; i < Random.Range(Freq, Freq + 2); i++)
                 {

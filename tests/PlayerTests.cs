@@ -185,8 +185,8 @@ public class PlayerTests
     [InlineData(0, 0, "click pillar", "Pillars")]
     [InlineData(3, 0, "click pillar", "HardPillars HarderPillars")]
     [InlineData(0, 3, "click patch", "Spikes HardSpikes HarderSpikes")]
-    [InlineData(5, 5, "click patch", "HardPillars HarderPillars Spikes HardSpikes HarderSpikes Loose Platform HardPlatform")]
-    [InlineData(5, 6, "click patch", "HardPillars HarderPillars Spikes HardSpikes HarderSpikes Platform HardPlatform HarderPlatform")]
+    [InlineData(6, 5, "click pillar", "HardPillars HarderPillars Spikes HardSpikes HarderSpikes HardLoose HarderLoose Platform")]
+    [InlineData(5, 6, "click patch", "HardPillars HarderPillars Spikes HardSpikes HarderSpikes Loose Platform HardPlatform HarderPlatform")]
     public void PicksBringAndStopHazardTiers(int pillarAdv, int patchAdv, string click, string tiers)
     {
         Player.PillarAdv = pillarAdv;
